@@ -13,7 +13,7 @@ namespace BiggieSmalls
             routes.MapRoute(
                 "Default",
                 "{controller}/{action}/{id}",
-                new { controller = "Home", action = "Index", id = "" }
+                new { controller = "Calendar", action = "Index", id = "" }
             );
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Web.Mvc;
 using EPiServer.Shell.Gadgets;
-using EPiServer.Shell.Gadgets.Contracts;
 using EPiServer.Shell.UI.Views.Shared;
 using EPiServer.Models.Exchange;
 using EPiServer.Security;

@@ -6,7 +6,6 @@ using System.Security.Cryptography;
 using System.Text;
 using EPiServer.Data;
 using EPiServer.Data.Dynamic;
-using EPiServer.Core;
 using EPiServer.Models.Exchange;
 
 namespace BiggieSmalls.Models
@@ -51,8 +50,8 @@ namespace BiggieSmalls.Models
         private static string EncryptMessage(string plainMessage, string password)
         {
             var des = new TripleDESCryptoServiceProvider { IV = new byte[8] };
-            var pdb = new PasswordDeriveBytes(password, new byte[0]);
-            des.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            // Mono has no PasswordDeriveBytes.CryptDeriveKey; for ("RC2", "MD5", 128) it gave the MD5 hash of the password.
+            des.Key = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(password));
 
             var ms = new MemoryStream(plainMessage.Length * 2);
             var encStream = new CryptoStream(ms, des.CreateEncryptor(), CryptoStreamMode.Write);
@@ -71,8 +70,8 @@ namespace BiggieSmalls.Models
         private static string DecryptMessage(string encryptedBase64, string password)
         {
             var des = new TripleDESCryptoServiceProvider { IV = new byte[8] };
-            var pdb = new PasswordDeriveBytes(password, new byte[0]);
-            des.Key = pdb.CryptDeriveKey("RC2", "MD5", 128, new byte[8]);
+            // Mono has no PasswordDeriveBytes.CryptDeriveKey; for ("RC2", "MD5", 128) it gave the MD5 hash of the password.
+            des.Key = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(password));
 
             var encryptedBytes = Convert.FromBase64String(encryptedBase64);
 
