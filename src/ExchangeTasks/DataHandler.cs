@@ -9,6 +9,7 @@ using System.Xml;
 using System.Threading;
 using System.Globalization;
 using EPiServer.Models.Exchange;
+using EPiServer.Security;
 
 namespace BiggieSmalls.ExchangeTasks
 {
@@ -17,7 +18,7 @@ namespace BiggieSmalls.ExchangeTasks
         protected void Page_Load(object sender, EventArgs e)
         {
             string _user = Request["username"];
-            if (!string.IsNullOrEmpty(_user))
+            if (!string.IsNullOrEmpty(_user) && _user == PrincipalInfo.Current.Name)
             {
                 Settings st = DSSHelper.LoadSettings(_user);
                 RenderCalendarData(st);
