@@ -18,7 +18,7 @@ namespace BiggieSmalls
             // Save incoming route data
             var suffix = Request.Path;
 
-            // Rewrite to Home controller with default Index action
+            // Rewrite to Calendar controller with default Index action
             HttpContext.Current.RewritePath(Request.ApplicationPath, false);
             IHttpHandler httpHandler = new MvcHttpHandler();
             httpHandler.ProcessRequest(HttpContext.Current);
