@@ -17,11 +17,10 @@ namespace BiggieSmalls.ExchangeTasks
     {
         protected void Page_Load(object sender, EventArgs e)
         {
-            string _user = Request["username"];
-            if (!string.IsNullOrEmpty(_user) && _user == PrincipalInfo.Current.Name)
+            string user = Request["username"];
+            if (!string.IsNullOrEmpty(user) && user == PrincipalInfo.Current.Name)
             {
-                Settings st = DSSHelper.LoadSettings(_user);
-                RenderCalendarData(st);
+                RenderCalendarData(DSSHelper.LoadSettings(user));
             }
         }
         private void RenderCalendarData(Settings settings)
@@ -31,11 +30,7 @@ namespace BiggieSmalls.ExchangeTasks
             XmlTextWriter xml = new XmlTextWriter(Response.OutputStream, System.Text.Encoding.UTF8);
             xml.WriteStartDocument();
             xml.WriteStartElement("data");
-            DateTime today = DateTime.Now;
-            string start = today.ToString("yyyy-MM-dd 00:00:01");
-            string end = today.ToString("yyyy-MM-dd 23:59:59");
-            List<Event> events = new List<Event>();
-            events = SyncingExchange.GetCalendarEvents(settings.YourExchangeEmail, settings.MasterUserName, settings.MasterPassWord, settings.Domain, settings.Url);
+            List<Event> events = SyncingExchange.GetCalendarEvents(settings.YourExchangeEmail, settings.MasterUserName, settings.MasterPassWord, settings.Domain, settings.Url);
 
             foreach (Event ev in events)
             {
@@ -43,10 +38,7 @@ namespace BiggieSmalls.ExchangeTasks
                 xml.WriteAttributeString("bgcolor", "faa61b");
                 xml.WriteAttributeString("startdatetime", ev.start.ToString());
                 xml.WriteAttributeString("enddatetime", ev.end.ToString());
-                string text = string.Empty;
-                text = text + ev.from + " ";
-                text = text + ev.subject;
-                xml.WriteCData(text);
+                xml.WriteCData(ev.from + " " + ev.subject);
                 xml.WriteEndElement();
             }
 
