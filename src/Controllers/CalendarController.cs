@@ -18,8 +18,7 @@ namespace BiggieSmalls.Controllers
         {
             string user = PrincipalInfo.Current.Name;
             var settingsObj = new ExchangeUserInfo();
-            Settings userSettings = DSSHelper.LoadSettings(user);
-            settingsObj.settings = userSettings;
+            settingsObj.settings = DSSHelper.LoadSettings(user);
             settingsObj.uniqueID = user;
             return View("Index", settingsObj);
         }
@@ -28,8 +27,7 @@ namespace BiggieSmalls.Controllers
         {
             string user = PrincipalInfo.Current.Name;
             var settingsObj = new ExchangeUserInfo();
-            Settings userSettings = DSSHelper.LoadSettings(user);
-            settingsObj.settings = userSettings;
+            settingsObj.settings = DSSHelper.LoadSettings(user);
             settingsObj.uniqueID = user;
             return View("Configure", settingsObj);
         }
@@ -37,8 +35,7 @@ namespace BiggieSmalls.Controllers
         public ActionResult Save(Settings settings)
         {
             string user = PrincipalInfo.Current.Name;
-            Settings _settings = DSSHelper.LoadSettings(user);
-            settings.Id = _settings.Id;
+            settings.Id = DSSHelper.LoadSettings(user).Id;
             settings.YourEpiUserName = PrincipalInfo.Current.Name;
             DSSHelper.Save(settings);
             var settingsObj = new ExchangeUserInfo();
